@@ -59,7 +59,7 @@ namespace UnityEngine {
 	public struct Quaternion {
 		public float x, y, z, w;
 
-		public Quaternion(float x, float y, float z, float w) {
+		internal Quaternion(float x, float y, float z, float w) {
 			this.x = x;
 			this.y = y;
 			this.z = z;

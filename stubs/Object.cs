@@ -47,7 +47,7 @@ namespace UnityEngine {
 		internal List<Component> comps = new List<Component>();
 		internal bool activeSelf = true, kept;
 
-		public GameObject(string name = "GameObject") {
+		public GameObject(string name) {
 			this.name = name;
 			transform = AddComponent<Transform>();
 			Engine.objects.Add(this);

@@ -22,7 +22,7 @@ public class GameTests {
 		Assert.True(camera.position.x > 2);
 		Assert.True(Vector3.Distance(camera.forward, player.Find("NameTag").forward) < 0.01f);
 		Host.Do("move 0 0");
-		Host.Do("drag 0 0 50 -300");
+		Host.Do("drag 100 100 150 -200");
 		Assert.Equal(0.5f, CrossPlatformInputManager.GetAxis("Horizontal"));
 		Assert.Equal(-1f, CrossPlatformInputManager.GetAxis("Vertical"));
 		float z = player.position.z;
