@@ -266,7 +266,10 @@ public class GameTests {
 		Texture2D[] nappes = Resources.LoadAll<Texture2D>("Nappes");
 		Assert.Contains(cloth.mainTexture, nappes);
 		var seen = new HashSet<Texture2D>();
-		for (int i = 0; i < 30; i++) seen.Add(Host.Do("key F10") == null ? null : cloth.mainTexture);
+		for (int i = 0; i < 30; i++) {
+			Host.Do("key F10");
+			seen.Add(cloth.mainTexture);
+		}
 		Assert.Equal(3, seen.Count);
 	}
 }
