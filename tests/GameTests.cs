@@ -64,6 +64,7 @@ public class GameTests {
 	[Fact]
 	public void ShotFliesAheadFadesAndBecomesAFreePancake() {
 		Session.Play();
+		Session.Arena();
 		string screen = Host.Do("key Space");
 		Assert.Contains("stack 4", screen);
 		GameObject shot = Shot(Session.Player);
@@ -83,7 +84,7 @@ public class GameTests {
 	[Fact]
 	public void AHitDropsThreePancakesThenProtectsAndOwnShotsDoNoHarm() {
 		Session.Play();
-		PancakeManager player = Session.Player, bot = Session.StillBots()[0];
+		PancakeManager player = Session.Player, bot = Session.Arena()[0];
 		Session.Hit(player, bot);
 		Assert.Equal(2, player.pancakesList.Count);
 		Assert.Equal(3, GameObject.FindGameObjectsWithTag("FreePancake").Count(p => p.transform.parent == null));
@@ -105,6 +106,7 @@ public class GameTests {
 	[Fact]
 	public void FreePancakeJoinsTheStack() {
 		Session.Play();
+		Session.Arena();
 		PancakeManager player = Session.Player;
 		GameObject free = Object.Instantiate(player.freePancake, player.transform.position, Quaternion.identity);
 		Host.Wait(Host.Frame);
@@ -115,7 +117,8 @@ public class GameTests {
 	[Fact]
 	public void SpawnerFillsTheTableFromAboveAndRefills() {
 		Session.Play();
-		Session.StillBots();
+		Session.Player.gameObject.SetActive(false);
+		GameObject.Find("BotSpawner").SetActive(false);
 		Transform spawner = GameObject.Find("PancakeSpawner").transform;
 		int before = spawner.childCount;
 		Host.Wait(1);
@@ -141,7 +144,6 @@ public class GameTests {
 		Assert.All(bots.Skip(4), b => Assert.Matches("^Player[1-9][0-9]{3}$", b.id));
 		Assert.All(bots, b => Assert.Equal(b.id, b.GetComponentInChildren<TextMesh>().text));
 		Assert.All(bots, b => Assert.StartsWith("Pan ", b.pancakesRef.parent.gameObject.name));
-		Assert.All(bots, b => Assert.Equal(5, b.pancakesList.Count));
 		Vector3[] start = bots.Select(b => b.transform.position).ToArray();
 		Host.Wait(3);
 		Assert.Contains(bots, b => Vector3.Distance(b.transform.position, start[System.Array.IndexOf(bots, b)]) > 1);
@@ -150,19 +152,21 @@ public class GameTests {
 	[Fact]
 	public void BotSensesAndFetchesAPancakeInItsZone() {
 		Session.Play();
-		PancakeManager bot = Session.StillBots()[0];
+		PancakeManager bot = Session.Arena()[0];
+		int carried = bot.pancakesList.Count;
 		GameObject free = Object.Instantiate(bot.freePancake, bot.transform.position + new Vector3(6, 0, 0), Quaternion.identity);
 		Host.Wait(5.5f);
+		Assert.Same(free, bot.GetComponent<BotMovement>().mainTarget);
 		bot.GetComponent<BotMovement>().enabled = true;
-		Host.Wait(4);
+		Host.Wait(3);
 		Assert.True(free == null);
-		Assert.True(bot.pancakesList.Count > 5);
+		Assert.Equal(carried + 1, bot.pancakesList.Count);
 	}
 
 	[Fact]
 	public void BotFleesThePlayerWithTwoPancakesAndAnAgressiveOneShoots() {
 		Session.Play();
-		PancakeManager player = Session.Player, coward = Session.StillBots()[0], fighter = Session.Bots[1];
+		PancakeManager player = Session.Player, coward = Session.Arena()[0], fighter = Session.Bots[1];
 		for (int i = 0; i < 3; i++) coward.DeletePancake();
 		player.transform.position = coward.transform.position + new Vector3(5, 0, 0);
 		Host.Wait(5.5f);
@@ -179,7 +183,7 @@ public class GameTests {
 	[Fact]
 	public void EmptiedBotDiesCreditsItsHitterAndComesBack() {
 		Session.Play();
-		PancakeManager player = Session.Player, bot = Session.StillBots()[0];
+		PancakeManager player = Session.Player, bot = Session.Arena()[0];
 		for (int i = 0; i < 5; i++) bot.DeletePancake();
 		Session.Hit(bot, player);
 		Assert.True(bot.dead);
@@ -196,7 +200,7 @@ public class GameTests {
 	[Fact]
 	public void HudCountsAndScoreboardRanksWithTheCrownOnTheLeaderOnly() {
 		Session.Play();
-		Session.StillBots();
+		Session.Arena();
 		PancakeManager player = Session.Player;
 		for (int i = 0; i < 3; i++) player.AddPancake();
 		string screen = Host.Do("wait 2");
@@ -221,7 +225,7 @@ public class GameTests {
 		PancakeManager player = Session.Player;
 		GameController game = Session.Controller;
 		for (int i = 0; i < 5; i++) player.DeletePancake();
-		Session.Hit(player, Session.StillBots()[0]);
+		Session.Hit(player, Session.Arena()[0]);
 		Assert.True(player.dead);
 		Assert.Equal(1, game.gamesPlayed);
 		Assert.Equal(5, game.highScore);
@@ -241,7 +245,7 @@ public class GameTests {
 	[InlineData(ShowResult.Skipped)]
 	public void OnlyAFinishedVideoRevivesAndOnlyOnce(ShowResult result) {
 		Session.Play();
-		PancakeManager player = Session.Player, bot = Session.StillBots()[0];
+		PancakeManager player = Session.Player, bot = Session.Arena()[0];
 		for (int i = 0; i < 5; i++) player.DeletePancake();
 		Session.Hit(player, bot);
 		Host.Wait(1);

@@ -24,10 +24,16 @@ static class Session {
 	public static PancakeManager[] Bots => GameObject.Find("BotSpawner").transform.Cast<Transform>().Select(t => t.GetComponent<PancakeManager>()).ToArray();
 	public static string SaveFile => File.ReadAllText(Directory.GetFiles(Application.streamingAssetsPath).Single());
 
-	/// <summary>Bots that stay where they are put, so that none wanders in; their decisions go on.</summary>
-	public static PancakeManager[] StillBots() {
-		foreach (PancakeManager bot in Bots) bot.GetComponent<BotMovement>().enabled = false;
-		return Bots;
+	/// <summary>A quiet table: no pancakes on it or falling, and bots that stay where they are put, far apart and away
+	/// from the player, so that none wanders in; their decisions go on.</summary>
+	public static PancakeManager[] Arena() {
+		GameObject.Find("PancakeSpawner").SetActive(false);
+		PancakeManager[] bots = Bots;
+		for (int i = 0; i < bots.Length; i++) {
+			bots[i].GetComponent<BotMovement>().enabled = false;
+			bots[i].transform.position = new Vector3(100 * i - 350, 0, 100);
+		}
+		return bots;
 	}
 
 	/// <summary>Puts the target in the shooter's line of fire and lets the shot land.</summary>
