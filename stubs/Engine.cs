@@ -63,7 +63,7 @@ namespace UnityEngine {
 
 		static List<MonoBehaviour> Behaviours() => Active().SelectMany(g => g.comps).OfType<MonoBehaviour>().ToList();
 
-		static IEnumerable<MonoBehaviour> Running() => Behaviours().Where(b => b.started && b.enabled && b.gameObject.activeInHierarchy && !b.destroyed);
+		static IEnumerable<MonoBehaviour> Running() => Behaviours().Where(b => b.started && b.enabled && b.gameObject.activeInHierarchy);
 
 		internal static void Attach(Component c, GameObject g) {
 			c.owner = g;
@@ -215,10 +215,11 @@ namespace UnityEngine {
 			doomed.Clear();
 			keysDown.Clear();
 			CrossPlatformInputManager.buttons.Clear();
-			if (nextScene == null) return;
 			string scene = nextScene;
 			nextScene = null;
-			foreach (GameObject g in objects.Where(g => g.transform.parent == null && !g.kept).ToList()) Kill(g);
+			if (scene != null) foreach (GameObject g in objects.Where(g => g.transform.parent == null && !g.kept).ToList()) Kill(g);
+			routines.RemoveAll(r => r.owner.destroyed);
+			if (scene == null) return;
 			scenes[scene]();
 			loads++;
 		}
@@ -233,7 +234,6 @@ namespace UnityEngine {
 			} else if (o is Component c) {
 				c.gameObject.comps.Remove(c);
 			}
-			routines.RemoveAll(r => r.owner.destroyed);
 		}
 
 		/// <summary>What closing the program sends to the active objects.</summary>
