@@ -199,14 +199,16 @@ public class PancakeManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Saves the best stack and kills to GameController before the one-second pause and the revive
-	/// prompt.
+	/// Saves the best stack and kills to GameController, when the scene has one, before the
+	/// one-second pause and the revive prompt.
 	/// </summary>
 	System.Collections.IEnumerator Die() {
-		GameController gc = GameObject.FindGameObjectWithTag("GAME").GetComponent<GameController>();
-		if(gc.highScore < highScore) gc.highScore = highScore;
-		if(gc.highKills < kills) gc.highKills = kills;
-		gc.gamesPlayed++;
+		if (GameObject.FindGameObjectWithTag("GAME") != null) {
+			GameController gc = GameObject.FindGameObjectWithTag("GAME").GetComponent<GameController>();
+			if(gc.highScore < highScore) gc.highScore = highScore;
+			if(gc.highKills < kills) gc.highKills = kills;
+			gc.gamesPlayed++;
+		}
 		GetComponent<PlayerMovement>().speed = 0f;
 		yield return new WaitForSeconds(1f);
 		ui.ra.OnInit();

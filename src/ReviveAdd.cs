@@ -85,8 +85,10 @@ public class ReviveAdd : MonoBehaviour {
 	
 	void HandleShowResult(ShowResult result){
 		if(result == ShowResult.Finished) {
-			GameObject.FindGameObjectWithTag("GAME").GetComponent<GameController>().reviveTime++;
-			GameObject.FindGameObjectWithTag("GAME").GetComponent<GameController>().Save();
+			if(GameObject.FindGameObjectWithTag("GAME") != null) {
+				GameObject.FindGameObjectWithTag("GAME").GetComponent<GameController>().reviveTime++;
+				GameObject.FindGameObjectWithTag("GAME").GetComponent<GameController>().Save();
+			}
 			Revive();
 		} else {
 			// A skipped or failed ad counts as death.
