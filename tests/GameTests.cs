@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Advertisements;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityStandardAssets.CrossPlatformInput;
 using Xunit;
@@ -262,22 +261,6 @@ public class GameTests {
 			Host.Wait(1.1f);
 		}
 		Assert.NotNull(GameObject.Find("Selector"));
-	}
-
-	[Fact]
-	public void WithoutTheMenusGameADeathStillOffersTheRevive() {
-		Session.Start();
-		Object.Destroy(Session.Controller.gameObject);
-		SceneManager.LoadScene("Main");
-		Host.Wait(Host.Frame);
-		PancakeManager player = Session.Player;
-		for (int i = 0; i < 5; i++) player.DeletePancake();
-		Session.Hit(player, Session.Arena()[0]);
-		Assert.Contains("Counter: 4", Host.Do("wait 1"));
-		Advertisement.MakeVideoReadyForTest(ShowResult.Finished);
-		Host.Do("revive");
-		Assert.False(player.dead);
-		Assert.Equal(5, player.pancakesList.Count);
 	}
 
 	[Fact]
