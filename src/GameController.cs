@@ -71,9 +71,7 @@ public class GameController : MonoBehaviour
     /// The passed list itself is modified and returned, not a copy. Pan 0 is always unlocked; for
     /// example highScore 70 unlocks 7 and 8 but not 9.
     /// </summary>
-    List<int> VerifyAchivements(List<int> _base) {
-    	List<int> check = _base;
-
+    List<int> VerifyAchivements(List<int> check) {
     	if (!check.Contains(0)) {
 			check.Add(0);
 		}
@@ -163,14 +161,12 @@ public class GameController : MonoBehaviour
     SaveFile LoadFileOnly() {
     	if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor) {
     		if (File.Exists(Application.streamingAssetsPath + "/z55826d6156bigevfyrgetg8vtre58gv9e.poele")) {
-	    		SaveFile m_SaveFile = (SaveFile)JsonUtility.FromJson(File.ReadAllText(Application.streamingAssetsPath + "/z55826d6156bigevfyrgetg8vtre58gv9e.poele"), typeof(SaveFile));
-	    		return m_SaveFile;
+	    		return (SaveFile)JsonUtility.FromJson(File.ReadAllText(Application.streamingAssetsPath + "/z55826d6156bigevfyrgetg8vtre58gv9e.poele"), typeof(SaveFile));
 	    	}
     	}
 
     	if (Application.platform == RuntimePlatform.Android && File.Exists(Application.persistentDataPath + "/z55826d6156bigevfyrgetg8vtre58gv9e.poele")) {
-    		SaveFile m_SaveFile = (SaveFile)JsonUtility.FromJson(File.ReadAllText(Application.persistentDataPath + "/z55826d6156bigevfyrgetg8vtre58gv9e.poele"), typeof(SaveFile));
-    		return m_SaveFile;
+    		return (SaveFile)JsonUtility.FromJson(File.ReadAllText(Application.persistentDataPath + "/z55826d6156bigevfyrgetg8vtre58gv9e.poele"), typeof(SaveFile));
     	}
 
     	// Without a readable file, defaults apply: pan 0 unlocked, quality 2, nickname Player.
@@ -180,19 +176,19 @@ public class GameController : MonoBehaviour
     public void Load() {
     	if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor) {
     		if (File.Exists(Application.streamingAssetsPath + "/z55826d6156bigevfyrgetg8vtre58gv9e.poele")) {
-	    		SaveFile m_SaveFile = (SaveFile)JsonUtility.FromJson(File.ReadAllText(Application.streamingAssetsPath + "/z55826d6156bigevfyrgetg8vtre58gv9e.poele"), typeof(SaveFile));
+	    		SaveFile saveFile = (SaveFile)JsonUtility.FromJson(File.ReadAllText(Application.streamingAssetsPath + "/z55826d6156bigevfyrgetg8vtre58gv9e.poele"), typeof(SaveFile));
 
-	    		this.nickname = m_SaveFile.lastNick;
+	    		this.nickname = saveFile.lastNick;
 				GameObject.Find("NicknameField").GetComponent<InputField>().text = this.nickname;
-				this.poele_choice = m_SaveFile.lastPan;
-				GameObject.Find("Selector").GetComponent<PoeleSelector>().unlockedPoeles = VerifyAchivements(m_SaveFile.unlockedPans);
-				this.highKills = m_SaveFile.highKills;
-				this.highScore = m_SaveFile.highScore;
-				this.reviveTime = m_SaveFile.reviveTime;
-				this.gamesPlayed = m_SaveFile.gamesPlayed;
+				this.poele_choice = saveFile.lastPan;
+				GameObject.Find("Selector").GetComponent<PoeleSelector>().unlockedPoeles = VerifyAchivements(saveFile.unlockedPans);
+				this.highKills = saveFile.highKills;
+				this.highScore = saveFile.highScore;
+				this.reviveTime = saveFile.reviveTime;
+				this.gamesPlayed = saveFile.gamesPlayed;
 
 				if (GameObject.Find("Canvas").GetComponent<GameControllerCom>()) {
-					GameObject.Find("Canvas").GetComponent<GameControllerCom>().sets.GetComponent<Settings>().qualityList.value = m_SaveFile.quality;
+					GameObject.Find("Canvas").GetComponent<GameControllerCom>().sets.GetComponent<Settings>().qualityList.value = saveFile.quality;
 					GameObject.Find("Canvas").GetComponent<GameControllerCom>().sets.GetComponent<Settings>().Refresh();
 				}
 
@@ -201,21 +197,21 @@ public class GameController : MonoBehaviour
     	}
 
     	if (Application.platform == RuntimePlatform.Android && File.Exists(Application.persistentDataPath + "/z55826d6156bigevfyrgetg8vtre58gv9e.poele")) {
-    		SaveFile m_SaveFile = (SaveFile)JsonUtility.FromJson(File.ReadAllText(Application.persistentDataPath + "/z55826d6156bigevfyrgetg8vtre58gv9e.poele"), typeof(SaveFile));
+    		SaveFile saveFile = (SaveFile)JsonUtility.FromJson(File.ReadAllText(Application.persistentDataPath + "/z55826d6156bigevfyrgetg8vtre58gv9e.poele"), typeof(SaveFile));
     		
-    		this.nickname = m_SaveFile.lastNick;
+    		this.nickname = saveFile.lastNick;
 			GameObject.Find("NicknameField").GetComponent<InputField>().text = this.nickname;
-			this.poele_choice = m_SaveFile.lastPan;
+			this.poele_choice = saveFile.lastPan;
 			// On Android the saved unlocks are taken as they are, without re-checking
 			// achievements.
-			GameObject.Find("Selector").GetComponent<PoeleSelector>().unlockedPoeles = m_SaveFile.unlockedPans;
-			this.highKills = m_SaveFile.highKills;
-			this.highScore = m_SaveFile.highScore;
-			this.reviveTime = m_SaveFile.reviveTime;
-			this.gamesPlayed = m_SaveFile.gamesPlayed;
+			GameObject.Find("Selector").GetComponent<PoeleSelector>().unlockedPoeles = saveFile.unlockedPans;
+			this.highKills = saveFile.highKills;
+			this.highScore = saveFile.highScore;
+			this.reviveTime = saveFile.reviveTime;
+			this.gamesPlayed = saveFile.gamesPlayed;
 
 			if (FindObjectOfType<Settings>()) {
-				FindObjectOfType<Settings>().qualityList.value = m_SaveFile.quality;
+				FindObjectOfType<Settings>().qualityList.value = saveFile.quality;
 				FindObjectOfType<Settings>().Refresh();
 			}
     	} else {

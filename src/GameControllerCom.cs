@@ -10,16 +10,10 @@ public class GameControllerCom : MonoBehaviour
 	/// </summary>
 	public void Play()
 	{
-		GameObject temp = GameObject.FindGameObjectWithTag("GAME");
-		GameController gc = temp.GetComponent<GameController>();
-
-		gc.Play();
+		GameObject.FindGameObjectWithTag("GAME").GetComponent<GameController>().Play();
 	}
 
 	public void SetNickname(string str) {
-		GameObject temp = GameObject.FindGameObjectWithTag("GAME");
-		GameController gc = temp.GetComponent<GameController>();
-
-		gc.SetNickname(str);
+		GameObject.FindGameObjectWithTag("GAME").GetComponent<GameController>().SetNickname(str);
 	}
 }

@@ -73,7 +73,7 @@ public class PlayerStatUI : MonoBehaviour {
 	}
 
 	public void AddPancake(){
-		GameObject newPancake = Instantiate(pancakeUI, pancakesListUI.transform);
+		Instantiate(pancakeUI, pancakesListUI.transform);
 	}
 	public void DeletePancake(){
 		if(pancakesListUI.transform.childCount > 0){
