@@ -18,7 +18,7 @@ public class BotMovement : MonoBehaviour
 	public float speed = 5f;
 	public float shootDist = 5f;
 
-	private Vector3 movement = new Vector3(0.0f,0.0f,0.0f);
+	private Vector3 movement = Vector3.zero;
 	private List<GameObject> targets = new List<GameObject>();
 
 	private bool chosing = false;
@@ -70,7 +70,7 @@ public class BotMovement : MonoBehaviour
 			// exactly 1.
 			maxTries = Random.Range(0, (int)temperament) + 1;
 
-			if ((int)temperament == 0) {
+			if (temperament == Temperaments.VeryDefensive) {
 				fear = true;
 			} else {
 				if (Random.Range(0, 2) == 0) {

@@ -78,7 +78,7 @@ public class PancakeManager : MonoBehaviour
 	public void SetPoele(int id)
 	{
 		GameObject newPoele = Instantiate(poeles[id], transform);
-		newPoele.transform.localPosition = new Vector3(0, 0, 0);
+		newPoele.transform.localPosition = Vector3.zero;
 		
 		// Pancakes stack on the pan's own PancakePoint if the prefab has one; otherwise they fall
 		// back to the character's PancakePoint.
